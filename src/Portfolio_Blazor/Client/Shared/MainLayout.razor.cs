@@ -24,7 +24,7 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver,
     bool _isDark { get; set; }
 
 
-    BaseMudThemeProvider _mudThemeProvider;
+    MudThemeProvider _mudThemeProvider;
     public MudTheme _theme = new();
     bool _isPhone { get; set; }
     bool _isTablet { get; set; }
@@ -111,16 +111,16 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver,
     {
 
         // Light Theme
-        _theme.Palette.Primary = Colors.Indigo.Default;
-        _theme.Palette.Secondary = Colors.DeepPurple.Default;
-        _theme.Palette.Tertiary = Colors.Green.Default;
-        _theme.Palette.Surface = Colors.Grey.Lighten4;
+        _theme.PaletteLight.Primary = Colors.Indigo.Default;
+        _theme.PaletteLight.Secondary = Colors.DeepPurple.Default;
+        _theme.PaletteLight.Tertiary = Colors.Green.Default;
+        _theme.PaletteLight.Surface = Colors.Gray.Lighten4;
 
         // Dark theme
         _theme.PaletteDark.Primary = Colors.Indigo.Lighten1;
         _theme.PaletteDark.Secondary = Colors.DeepPurple.Lighten1;
         _theme.PaletteDark.Tertiary = Colors.Green.Darken1;
-        _theme.PaletteDark.Dark = Colors.Grey.Lighten2;
+        _theme.PaletteDark.Dark = Colors.Gray.Lighten2;
     }
 
     #endregion

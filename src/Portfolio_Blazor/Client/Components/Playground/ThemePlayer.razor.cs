@@ -166,7 +166,7 @@ namespace Portfolio_Blazor.Client.Components.Playground
 
         private void RenderPaletteList(RenderTreeBuilder builder)
         {
-            builder.OpenComponent<MudList>(0);
+            builder.OpenComponent<MudList<string>>(0);
             builder.AddAttribute(1, "Style", "border-radius: 1rem; background: var(--mud-palette-background); padding: 0;");
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(list =>
             {
@@ -199,7 +199,7 @@ namespace Portfolio_Blazor.Client.Components.Playground
         private void RenderPaletteRow(RenderTreeBuilder builder, int sequence, (string Title, string CssName, Func<Palette, MudColor> Get, Action<Palette, MudColor> Set) entry)
         {
             builder.OpenRegion(sequence);
-            builder.OpenComponent<MudListItem>(0);
+            builder.OpenComponent<MudListItem<string>>(0);
             // The gradient fades from transparent into the row's own theme colour, so each row
             // previews the current value of the colour it edits.
             builder.AddAttribute(1, "Style", $"border-radius: 1rem; background: linear-gradient(90deg, Transparent -50%, var(--mud-palette-{entry.CssName}) 150%);");
@@ -210,7 +210,7 @@ namespace Portfolio_Blazor.Client.Components.Playground
                 // changes the site's theme directly and no local copy needs to be merged back.
                 // Each lambda captures its own tuple entry, so every row writes only its own
                 // colour.
-                RenderColorPicker(item, 1, "Light", entry.Get(_main._theme.Palette), value => entry.Set(_main._theme.Palette, value));
+                RenderColorPicker(item, 1, "Light", entry.Get(_main._theme.PaletteLight), value => entry.Set(_main._theme.PaletteLight, value));
                 RenderColorPicker(item, 2, "Dark", entry.Get(_main._theme.PaletteDark), value => entry.Set(_main._theme.PaletteDark, value));
             }));
             builder.CloseComponent();
