@@ -61,5 +61,8 @@ public partial class TestPage
         public string? Name { get; set; }
         public TimelinePlayer? Player { get; set; }
         public HashSet<(bool isSelected, string Title, string Description, string Image)> Timelines{ get; set; } = null!;
+        // The steps as TimelinePlayer reads them, made once so the player keeps what it revealed.
+        public HashSet<TimelinePlayer.Timeline> Steps => _steps ??= Timelines.Select(t => new TimelinePlayer.Timeline { Visible = t.isSelected, Title = t.Title, Text = t.Description, ImgSrc = t.Image }).ToHashSet();
+        private HashSet<TimelinePlayer.Timeline>? _steps;
     }
 }
