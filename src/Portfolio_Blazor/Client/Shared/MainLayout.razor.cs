@@ -109,6 +109,8 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver,
     #region Theme Set
     public async ValueTask Set_Theme()
     {
+        // A fresh theme, so a reset also drops colours edited in the playground.
+        _theme = new();
 
         // Light Theme
         _theme.PaletteLight.Primary = Colors.Indigo.Default;
@@ -121,6 +123,7 @@ public partial class MainLayout : LayoutComponentBase, IBrowserViewportObserver,
         _theme.PaletteDark.Secondary = Colors.DeepPurple.Lighten1;
         _theme.PaletteDark.Tertiary = Colors.Green.Darken1;
         _theme.PaletteDark.Dark = Colors.Gray.Lighten2;
+        StateHasChanged();
     }
 
     #endregion
