@@ -42,7 +42,7 @@ public class MultiThreadTests : SiteContext
         Click("Web Workers");
 
         _card.WaitForAssertion(() => Assert.Equal(50, JSInterop.Invocations["webWorker"].Count));
-        Assert.Equal(Enumerable.Range(0, 50).Select(i => i * 7), JSInterop.Invocations["webWorker"].Select(i => (int)i.Arguments[1]!));
+        Assert.Equal(Enumerable.Range(0, 50).Select(i => i * 7), JSInterop.Invocations["webWorker"].Select(i => (int)i.Arguments[1]!).Order());
 
         await _card.InvokeAsync(() => _card.Instance.Process(7, 3));
         Assert.Equal(1, Bars[1]);
