@@ -14,6 +14,13 @@ public class TimelinePlayerTests : SiteContext
     private static void Press(IRenderedComponent<TimelinePlayer> player, int button) =>
         player.FindAll(".nav-buttons button")[button].Click();
 
+    private IRenderedComponent<TimelinePlayer> Player(HashSet<TimelinePlayer.Timeline> steps, Action finished) =>
+        Render<CascadingValue<HashSet<TimelinePlayer.Timeline>>>(p => p
+            .Add(c => c.Name, "Timelines")
+            .Add(c => c.Value, steps)
+            .AddChildContent<TimelinePlayer>(t => t.Add(x => x.Finished, finished)))
+            .FindComponent<TimelinePlayer>();
+
     [Fact]
     public void TestPagePlaysTheXamarinStepsWithItsButtons()
     {
@@ -45,11 +52,7 @@ public class TimelinePlayerTests : SiteContext
             new() { Visible = true, Title = "One" },
             new() { Title = "Two" },
         };
-        var player = Render<CascadingValue<HashSet<TimelinePlayer.Timeline>>>(p => p
-            .Add(c => c.Name, "Timelines")
-            .Add(c => c.Value, steps)
-            .AddChildContent<TimelinePlayer>(t => t.Add(x => x.Finished, () => finished++)))
-            .FindComponent<TimelinePlayer>();
+        var player = Player(steps, () => finished++);
 
         Press(player, 1);
         Press(player, 2);
@@ -58,5 +61,30 @@ public class TimelinePlayerTests : SiteContext
 
         Assert.Equal(1, finished);
         Assert.True(player.FindAll(".nav-buttons button")[0].HasAttribute("disabled"));
+    }
+
+    [Fact]
+    public async Task PauseAndPlayWithinATickAdvanceOneStepPerTick()
+    {
+        var player = Player([new() { Title = "One" }, new() { Title = "Two" }, new() { Title = "Three" }], () => { });
+
+        Press(player, 1);
+        Press(player, 1);
+        await Task.Delay(TimeSpan.FromSeconds(7));
+
+        Assert.Equal(1, player.Instance._index);
+    }
+
+    [Fact]
+    public async Task AutoplayPastTheLastStepFinishesAndRestsOnTheFirst()
+    {
+        var finished = 0;
+        var player = Player([new() { Title = "One" }], () => finished++);
+
+        await Task.Delay(TimeSpan.FromSeconds(11));
+
+        Assert.Equal(1, finished);
+        Assert.Equal(0, player.Instance._index);
+        Assert.False(player.Instance._isPlaying);
     }
 }

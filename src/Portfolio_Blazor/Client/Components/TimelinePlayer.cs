@@ -50,6 +50,11 @@ namespace Portfolio_Blazor.Client.Components
         /// the CSS animation.
         /// </summary>
         private int _playbackSpeed { get; set; } = 5;
+        /// <summary>
+        /// Counts playback loops. PlayPause and Reset move it on, so a loop that wakes from its
+        /// delay to a newer count stops instead of stepping beside the new one.
+        /// </summary>
+        private int _playback;
         #endregion
 
         #region Layout
@@ -376,23 +381,27 @@ namespace Portfolio_Blazor.Client.Components
         private async Task PlayPause()
         {
             _isPlaying = !_isPlaying;
-            // This loop keeps running across awaits until _isPlaying turns false. That happens on
-            // a toggle or on Reset, so each delay is one playback tick. With _playbackSpeed 5, a
-            // new step is revealed about every five seconds.
+            var playback = ++_playback;
+            // This loop keeps running across awaits until _isPlaying turns false or a toggle or
+            // Reset moves _playback on, so each delay is one playback tick. With _playbackSpeed 5,
+            // a new step is revealed about every five seconds.
             while (_isPlaying)
             {
                 // Running past the last step reports completion first, then Reset sets _isPlaying
-                // to false. The current pass still completes, after which the loop exits.
+                // to false and the loop exits, leaving step 0 current.
                 if(_index >= Timelines.Count)
                 {
                     // Finished receives the playing state as it was before Reset cleared it, so
                     // listeners see true when autoplay reached the end.
                     await Finished.InvokeAsync(_isPlaying);
                     await Reset();
+                    break;
                 }
 
                 await AdjustTimeline();
                 await Task.Delay(TimeSpan.FromSeconds(_playbackSpeed));
+                if (playback != _playback)
+                    break;
                 // The index moves only after the delay, so the step just revealed stays current
                 // for a full tick before the next one.
                 _index++;
@@ -426,6 +435,7 @@ namespace Portfolio_Blazor.Client.Components
         {
             _index = 0;
             _isPlaying = false;
+            _playback++;
             // Every step except the first is hidden, so after a restart only step 0 is shown,
             // matching _index 0.
             foreach (var (Timeline, iteration) in Timelines.Select((value, iteration) => (value, iteration)))
