@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using Bunit;
 using MudBlazor;
 using Portfolio_Blazor.Client.Components.Playground;
@@ -65,5 +66,38 @@ public class MultiThreadTests : SiteContext
         Click("Web Workers");
         Assert.Equal([0, 0], Bars);
         Assert.Empty(JSInterop.Invocations["webWorker"]);
+    }
+
+    [Fact]
+    public void SingleCoreClickedDuringItsRunStartsOverAlone()
+    {
+        _card.FindAll("input[type=range]")[0].Input("1000");
+        _card.FindAll("input[type=range]")[1].Input("2");
+        Click("Single-Core");
+        _card.WaitForAssertion(() => Assert.True(Bars[0] >= 50), TimeSpan.FromSeconds(10));
+
+        var shown = new ConcurrentQueue<double>();
+        _card.OnAfterRender += (_, _) => shown.Enqueue(Bars[0]);
+        Click("Single-Core");
+        _card.WaitForAssertion(() => Assert.Equal(500, Bars[0]), TimeSpan.FromSeconds(30));
+
+        var values = shown.ToList();
+        Assert.Equal(1, values.Zip(values.Skip(1)).Count(pair => pair.Second < pair.First));
+    }
+
+    [Fact]
+    public async Task ARunKeepsTheMaxItBeganWith()
+    {
+        Click("Web Workers");
+        _card.WaitForAssertion(() => Assert.Equal(50, JSInterop.Invocations["webWorker"].Count));
+        _card.FindAll("input[type=range]")[0].Input("100");
+        await _card.InvokeAsync(() => _card.Instance.Process(343, 5));
+        Assert.Equal(50, Bars[1]);
+
+        _card.FindAll("input[type=range]")[0].Input("1000");
+        Click("Single-Core");
+        _card.WaitForAssertion(() => Assert.True(Bars[0] >= 20), TimeSpan.FromSeconds(10));
+        _card.FindAll("input[type=range]")[0].Input("100");
+        _card.WaitForAssertion(() => Assert.Equal(1000 / 7, Bars[0]), TimeSpan.FromSeconds(10));
     }
 }

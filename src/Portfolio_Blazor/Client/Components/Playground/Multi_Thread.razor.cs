@@ -19,7 +19,7 @@ using MudBlazor;
 
 namespace Portfolio_Blazor.Client.Components.Playground;
 
-public class Multi_Thread : ComponentBase
+public class Multi_Thread : ComponentBase, IDisposable
 {
     /// <summary>
     /// Raw SVG inner markup used as the Icon of MudIcon and MudIconButton and as the EndIcon of
@@ -83,6 +83,12 @@ public class Multi_Thread : ComponentBase
     /// </summary>
     private CancellationTokenSource _seqToken = new();
     private CancellationTokenSource _parToken = new();
+    /// <summary>
+    /// Max and Addition of the latest worker run, by which Process scales and ends it.
+    /// </summary>
+    private (int Max, int Addition) _parRun;
+    // Handle that the script calls Process through, made by the first worker run.
+    private DotNetObjectReference<Multi_Thread> _safeRef;
 
     // Percentage Data
     private HashSet<Percentage> Percentages { get; set; } = new()
@@ -242,7 +248,7 @@ public class Multi_Thread : ComponentBase
                         inputs.OpenComponent<MudField>(67);
                         inputs.AddAttribute(68, "Class", _isDark ? "" : "lightmode");
                         inputs.AddAttribute(69, "Label", "Reps");
-                        // Only flags the field; the runs still accept any Max from 0 upward.
+                        // Only flags the field; the runs still accept any Max from 0 (workers from 1) upward.
                         inputs.AddAttribute(70, "Error", Max > 1000 || Max < 1);
                         inputs.AddAttribute(71, "ErrorText", "Must be in range 0 - 1000");
                         inputs.AddAttribute(72, "Variant", _isDark ? Variant.Outlined : Variant.Filled);
@@ -702,9 +708,12 @@ public class Multi_Thread : ComponentBase
         // The old source is cancelled before it is replaced. The new, uncancelled source marks the
         // run as active for Start, for Refreshing and for any second call.
         _seqToken = new CancellationTokenSource();
+        // This run checks and ends its own source, and keeps the Max and Addition it began with,
+        // so a restart or an edited input leaves it whole.
+        var (run, max, addition) = (_seqToken, Max, Addition);
         
         Stopwatch clock = new Stopwatch();
-        TotalReps = Max / Addition;
+        TotalReps = max / addition;
         // Looks up the entry by Name, so the names in Percentages must stay unique and match this
         // string exactly: duplicates make SingleOrDefault throw, and a missing name leaves null,
         // which makes the assignment throw NullReferenceException.
@@ -722,11 +731,11 @@ public class Multi_Thread : ComponentBase
         // divided by the seconds part of the elapsed time, at least 1, in integer division (49 at
         // 3 s gives 16). The loop then yields for 1 ms. Because every value is below Max, the slot
         // stays below 100.
-        foreach (var repetition in Enumerable.Range(0, Max).Where( x => x % Addition == 0 ).Select((Value, Iteration) => (Value, Iteration) ) )
+        foreach (var repetition in Enumerable.Range(0, max).Where( x => x % addition == 0 ).Select((Value, Iteration) => (Value, Iteration) ) )
         {
             // Checked before each repetition; a cancel from Reset or a restart leaves the last
             // tuple in place and returns without the final update below.
-            if ( _seqToken.IsCancellationRequested )
+            if ( run.IsCancellationRequested )
             {
                 clock.Stop();
                 StateHasChanged();
@@ -738,7 +747,7 @@ public class Multi_Thread : ComponentBase
                 SingleThread = new() { Value = repetition.Value, Time = clock.Elapsed, iterations = repetition.Iteration };
                 
                 // Get Array index
-                int index = (repetition.Value * 100) / Max;
+                int index = (repetition.Value * 100) / max;
                 
                 // Divide Iterations by elapsed seconds to approximate Cycles-Per-Second
                  Series.SingleOrDefault( x => x.Name == "Single-Thread" ).Data[index] = SingleThread.iterations / (clock.Elapsed.Seconds < 1 ? 1 :clock.Elapsed.Seconds);
@@ -747,11 +756,11 @@ public class Multi_Thread : ComponentBase
             }
         }
         // Final Iteration at `Max`
-        SingleThread = new() { Value = Max, Time = clock.Elapsed, iterations = (Max/Addition) };
+        SingleThread = new() { Value = max, Time = clock.Elapsed, iterations = (max/addition) };
         // Marks the run idle, which also lets Start begin a new run and lets Refreshing stop once
         // the worker token is cancelled too. The final tuple above sets iterations to Max /
         // Addition, one more than the loop's last index (50 after 49).
-        _seqToken.Cancel();
+        run.Cancel();
         clock.Stop();
     }
 
@@ -763,8 +772,9 @@ public class Multi_Thread : ComponentBase
     private async Task Workers()
     {
         // Same refusal as in Sequential: an Addition of 0 would throw in x % Addition, and a
-        // negative Max would throw in Enumerable.Range.
-        if ( Addition < 1 || Max < 0 )
+        // negative Max would throw in Enumerable.Range. A Max of 0 is refused too, since it would
+        // dispatch no value, so Process would never end the run.
+        if ( Addition < 1 || Max < 1 )
             return;
 
         // Same cancel-and-requeue restart as in Sequential. The queued call reaches the code below
@@ -778,15 +788,18 @@ public class Multi_Thread : ComponentBase
         
         Stopwatch clock = new ();
         
-        // Handle that the script uses to call Process on this instance; a new one is created for
-        // each run and passed with every value.
-        var safeRef = DotNetObjectReference.Create(this);
+        // Handle that the script uses to call Process on this instance, passed with every value.
+        var safeRef = _safeRef ??= DotNetObjectReference.Create(this);
         
         // The new live token marks the worker run active until Process cancels it on the last
         // value or Reset cancels it; Workers itself does not cancel it after the loop.
         _parToken = new CancellationTokenSource();
+        // As in Sequential, this run checks its own source and keeps its Max and Addition, which
+        // Process reads from _parRun.
+        var run = _parToken;
+        var (max, addition) = _parRun = (Max, Addition);
         
-        TotalReps = Max / Addition;
+        TotalReps = max / addition;
         Percentages.SingleOrDefault( x => x.Name == "Web-Workers" ).Used = new();
         WebWorkers = new() { Value = 0, Time = TimeSpan.Zero };
         
@@ -800,11 +813,11 @@ public class Multi_Thread : ComponentBase
         // rather than as a script argument, followed by safeRef and the value. Progress and the
         // end of the run are recorded only in Process.
         await  Parallel.ForEachAsync(
-            Enumerable.Range(0, Max).Where( x => x % Addition == 0 ).Select((Value, Iteration) => (Value, Iteration) ),
+            Enumerable.Range(0, max).Where( x => x % addition == 0 ).Select((Value, Iteration) => (Value, Iteration) ),
             async (repetition, token) =>
             {
                 // Check if the run has been cancelled
-                if ( _parToken.IsCancellationRequested )
+                if ( run.IsCancellationRequested )
                 {
                     // A body that sees the run cancelled skips its interop call and re-renders;
                     // every remaining item still passes through this check.
@@ -815,7 +828,7 @@ public class Multi_Thread : ComponentBase
                 else
                 {
                     // Value is processed by the `webWorker` script function
-                    await Js.InvokeVoidAsync("webWorker", _parToken.Token, safeRef, repetition.Value);
+                    await Js.InvokeVoidAsync("webWorker", run.Token, safeRef, repetition.Value);
                 }
                 
             });
@@ -832,12 +845,14 @@ public class Multi_Thread : ComponentBase
         // Keeps going while either run is active and ends only when both tokens are cancelled.
         // InvokeAsync puts StateHasChanged on the renderer's dispatcher, which matters because
         // Sequential and Workers may be running from Task.Run. Each run start launches its own
-        // loop, so several loops can be running until both tokens are cancelled.
+        // loop, so several loops can be running until both tokens are cancelled. A last render
+        // then shows the final values of a run that no event handler awaits, such as a restart.
         while ( !_seqToken.IsCancellationRequested || !_parToken.IsCancellationRequested )
         {
             await InvokeAsync(StateHasChanged);
             await Task.Delay(TimeSpan.FromMilliseconds(1));
         }
+        await InvokeAsync(StateHasChanged);
     }
    
     /// <summary>
@@ -853,8 +868,8 @@ public class Multi_Thread : ComponentBase
         // Results that arrive after the run has been cancelled, by the last value or by Reset, are
         // ignored. Otherwise each call counts one iteration, stores the reported value and keeps
         // the largest Time seen so far, from script times in microseconds. It then writes slot
-        // Value * 100 / Max with iterations divided by the seconds part of that time, at least 1,
-        // in integer division.
+        // Value * 100 / the run's Max with iterations divided by the seconds part of that time, at
+        // least 1, in integer division.
         if ( !_parToken.IsCancellationRequested)
         {
             // Set Value, Time & Iterations
@@ -868,13 +883,13 @@ public class Multi_Thread : ComponentBase
             };
             
             // Get Array index
-            int index = (Value * 100) / Max;
+            int index = (Value * 100) / _parRun.Max;
             
             // Set Data to Iterations per second
             Series.SingleOrDefault( x => x.Name == "Web-Workers" ).Data[index] = WebWorkers.iterations / (WebWorkers.Time.Seconds < 1 ? 1 : WebWorkers.Time.Seconds);
             
             // If Reached Max
-            if ( Value >= Max - Addition )
+            if ( Value >= _parRun.Max - _parRun.Addition )
             {
                 // Only the last multiple of Addition below Max satisfies Value >= Max - Addition
                 // (343 for 350 and 7; 350 for 355 and 10). The run therefore ends when that value
@@ -882,7 +897,7 @@ public class Multi_Thread : ComponentBase
                 // bar fills.
                 WebWorkers = new()
                 {
-                    Value      = Max,
+                    Value      = _parRun.Max,
                     Time       = WebWorkers.Time < TimeSpan.FromMicroseconds(Time) 
                         ? TimeSpan.FromMicroseconds(Time) 
                         : WebWorkers.Time,
@@ -899,6 +914,9 @@ public class Multi_Thread : ComponentBase
             StateHasChanged();
         }
     }
+
+    // Releases the script's handle when the card is closed.
+    public void Dispose() => _safeRef?.Dispose();
 
     /// <summary>
     /// Named holder for a set of ints. Each run replaces its own entry's Used with an empty set,
