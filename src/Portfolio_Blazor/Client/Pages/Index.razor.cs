@@ -26,16 +26,15 @@ public partial class Index
     private int SwipeDistance { get; set; }
     private int SwipeEnd { get; set; }
     private bool _isReady { get; set; } = default;
-    private bool _swipping { get; set; } = default;
+    private bool _swiping { get; set; } = default;
     private CancellationTokenSource AutoScroll = new();
 
 
     //* On Initialized/Render.
     protected override async Task OnInitializedAsync()
     {
-        // Returning visitors start at the last chapter (90), so the story shows as already
-        // finished.
-        Scroller = _newVisitor ? 0 : 90;
+        // Returning visitors start at the last chapter, so the story shows as already finished.
+        Scroller = _newVisitor ? 0 : MaxScroll;
         await base.OnInitializedAsync();
     }
 
@@ -102,9 +101,9 @@ public partial class Index
     private async Task Swipe(TouchEventArgs Swipe)
     {
         // A guard flag drops touchmove events that arrive while a step is still being awaited.
-        if (!_swipping)
+        if (!_swiping)
         {
-            _swipping = true;
+            _swiping = true;
             SwipeDistance = (int)Swipe.Touches.FirstOrDefault().ClientY;
 
             // Each step needs 20 px of travel. The start point then moves 20 px toward the finger,
@@ -115,7 +114,7 @@ public partial class Index
                 SwipeInitial += SwipeInitial < SwipeDistance ? 20 : -20;
             }
 
-            _swipping = false;
+            _swiping = false;
         }
     }
 
