@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
-using static MudBlazor.Colors;
 
 namespace Portfolio_Blazor.Client.Components
 {

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
-using STR = System.String;
 
 namespace Portfolio_Blazor.Client.Shared;
 

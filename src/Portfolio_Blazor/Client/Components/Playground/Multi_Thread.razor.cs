@@ -73,7 +73,7 @@ public class Multi_Thread : ComponentBase, IDisposable
     /// Kept empty; it is converted to an array on every render and passed as the chart's
     /// XAxisLabels.
     /// </summary>
-    private List<string> XaxisLabes { get; set; }   = new List<string>(); // List of labels for the X-axis
+    private List<string> XAxisLabels { get; set; }   = new List<string>(); // List of labels for the X-axis
 
     /// <summary>
     /// A cancelled source means that run is idle. Both start uncancelled, so OnAfterRenderAsync
@@ -218,7 +218,7 @@ public class Multi_Thread : ComponentBase, IDisposable
                 // The chart has a fixed 500px height except on phones, where its height is auto.
                 content.AddAttribute(57, "Style", "height: " + (_isPhone ? "auto" : "500px") + ";");
                 content.AddAttribute(58, "Width", "100%");
-                content.AddAttribute(59, "XAxisLabels", XaxisLabes.ToArray());
+                content.AddAttribute(59, "XAxisLabels", XAxisLabels.ToArray());
                 content.AddAttribute(60, "ChartType", ChartType.Line);
                 // Series take palette entries in order, so Single-Thread draws in the primary
                 // colour and Web-Workers in the secondary, matching the Color of their progress
