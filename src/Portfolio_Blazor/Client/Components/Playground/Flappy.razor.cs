@@ -17,11 +17,11 @@ public partial class Flappy
     [Inject]
     private IJSRuntime Js { get; set; }
 
-    protected override async Task<Task> OnAfterRenderAsync(bool firstRender)
+    protected override async Task OnAfterRenderAsync(bool firstRender)
     {
         if(firstRender)
             await Js.InvokeVoidAsync("Flappy");
 
-        return base.OnAfterRenderAsync(firstRender);
+        await base.OnAfterRenderAsync(firstRender);
     }
 }

@@ -584,12 +584,12 @@ public class Multi_Thread : ComponentBase, IDisposable
     }
     
     // Chart is Initialized here
-    protected override async Task<Task> OnInitializedAsync()
+    protected override async Task OnInitializedAsync()
     {
         // Awaited so that both series hold their 100 placeholder points before the first render
         // builds the chart.
         await InitializeChartData();
-        return base.OnInitializedAsync();
+        await base.OnInitializedAsync();
     }
 
     

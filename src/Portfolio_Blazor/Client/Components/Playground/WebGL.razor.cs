@@ -26,7 +26,7 @@ namespace Portfolio_Blazor.Client.Components.Playground
         ///     Handler for after the page has loaded
         /// </summary>
         /// <param name="firstRender">Is first page render</param>
-        protected async override Task<Task> OnAfterRenderAsync(bool firstRender)
+        protected async override Task OnAfterRenderAsync(bool firstRender)
         {
             //On First Render
             if (firstRender)
@@ -36,7 +36,7 @@ namespace Portfolio_Blazor.Client.Components.Playground
                 await Js.InvokeVoidAsync("Waves");
             }
 
-            return base.OnAfterRenderAsync(firstRender);
+            await base.OnAfterRenderAsync(firstRender);
         }
 
         #endregion
