@@ -44,7 +44,7 @@ namespace Portfolio_Blazor.Client.Components
         #endregion
 
         #region Fields
-        public MudBlazor.MudCarousel<object> _carousel = new MudBlazor.MudCarousel<object>();
+        public MudCarousel<object> _carousel = new MudCarousel<object>();
         /// <summary>
         /// Seconds per step. It sets the autoplay delay, the carousel cycle time and the length of
         /// the CSS animation.
