@@ -8,11 +8,10 @@ public partial class TestPage
     [CascadingParameter(Name = "Prefix")] private string _prefix { get; set; } = string.Empty;
     private HashSet<CarouselPlayer> Carousels { get; set; } = new();
 
-    [CascadingParameter(Name = "DarkMode")]
-
     /// <summary>
     /// Indicates if the User has enabled dark mode?
     /// </summary>
+    [CascadingParameter(Name = "DarkMode")]
     private bool _isDark { get; set; }
 
     protected override Task OnInitializedAsync()
