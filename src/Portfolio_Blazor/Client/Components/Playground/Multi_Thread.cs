@@ -809,7 +809,7 @@ public class Multi_Thread : ComponentBase, IDisposable
        
         
         // Feeds the same (Value, Iteration) sequence as Sequential to Parallel.ForEachAsync. Each
-        // body awaits one interop call, passing _parToken.Token as that call's cancellation token
+        // body awaits one interop call, passing the run's token as that call's cancellation token
         // rather than as a script argument, followed by safeRef and the value. Progress and the
         // end of the run are recorded only in Process.
         await  Parallel.ForEachAsync(
